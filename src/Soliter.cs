@@ -1276,13 +1276,14 @@ public class Soliter
             }
         } while (mines != 0);
 
-        // Picks a starting cell with a zero adjusted count, away from the edges by about a sixth
-        // of each dimension. The last such cell found in scan order wins. If none exists, x and y
-        // keep their previous values.
+        // Picks a starting cell with no mine and a zero adjusted count, away from the edges by
+        // about a sixth of each dimension. The last such cell found in scan order wins. If none
+        // exists, x stays 0 and Game makes its own scan.
+        x = 0;
         for (x1 = 1 + Round(xF / 6d); x1 <= xF - 1 - Round(xF / 6d); x1++)
         {
             for (y1 = 1 + Round(yF / 6d); y1 <= yF - 1 - Round(yF / 6d); y1++)
-                if (LookAround(x1, y1) == 0)
+                if (LookAround(x1, y1) == 0 && !InputF[x1, y1].mine)
                 { 
                     x = x1; 
                     y = y1; 
@@ -1544,16 +1545,16 @@ public class Soliter
                         Write("Пожалуйста введите нормальное число от 0 до 4");
                     }
             }
-                // x is 0 at this point only on a replay, because IniMines may already have chosen
-                // a start cell. The scan opens the first zero-count cell it finds. If there is
-                // none, no automatic click happens.
+                // x is 0 at this point on a replay, or when IniMines found no start cell. The scan
+                // opens the first zero-count cell without a mine that it finds. If there is none,
+                // no automatic click happens.
                 if (x == 0)
                 {
                     for (int y6 = 1, stop190 = xF - 1; y6 <= stop190; y6++)
                     {
                         for (int x6 = 1, stop191 = yF - 1; x6 <= stop191; x6++)
                         {
-                            if (LookAround(y6, x6) == 0)
+                            if (LookAround(y6, x6) == 0 && !Field[y6, x6].mine)
                             {
                                 // The break leaves only the inner loop. The x != 0 test below ends
                                 // the outer loop.

@@ -189,4 +189,26 @@ public class SoliterTests
         Assert.Equal(2, MineCount());
         Assert.True(Soliter.Field[1, 1].mine && Soliter.Field[3, 3].mine);
     }
+
+    [Fact]
+    public void OpeningMoveDigsNoMineAndNoStaleCell()
+    {
+        // Neither hex mine counts the other as a neighbour, so both have a zero count.
+        Lay(6, 3, 3, 1, 1, 2, 2);
+        Soliter.Field = Soliter.IniMines(Soliter.Field, 0);
+        Play("0 0 0", Soliter.Game);
+
+        Assert.False(Soliter.Field[1, 1].chek);
+        Assert.False(Soliter.Field[2, 2].chek);
+        Assert.True(Soliter.Field[3, 3].chek);
+
+        // A 5x5 field full of mines has no start cell, and the old field's start cell lies outside it.
+        Lay(4, 7, 10);
+        Soliter.x = 7;
+        Soliter.y = 2;
+        Soliter.mines = 25;
+        string output = Play("1 5 5 0 0 0", Soliter.Game);
+
+        Assert.EndsWith("Всех благ!", output);
+    }
 }
