@@ -1506,6 +1506,7 @@ public class Soliter
                             writeln("Я предлагаю ", (xF - 1) * (yF - 1) / 5d);
                             while (!TryRead(ref mines, "")) { writeln("Число, пажожда"); }
                         } while (!((mines > 0) & (mines < Round(xF*yF / 2d))));
+                        Field = BuildTiles(xF, yF);
                         Field = IniMines(Field, mines);
                         break;
                     case 3:

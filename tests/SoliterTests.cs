@@ -85,6 +85,7 @@ public class SoliterTests
         Assert.Contains("Число, пажожда", output);
         Assert.Equal(3, Occurrences(output, "Введите желаемое количество мин"));
         Assert.Equal(3, Soliter.mines);
+        Assert.Equal(3, MineCount());
     }
 
     [Fact]
