@@ -53,24 +53,13 @@ public static class PABCSystem
     }
 
     /// <summary>
-    /// Writes the prompt and reads the next word. Stores it and returns true when it is an int;
-    /// otherwise the word is used up and the result is false.
+    /// Writes the prompt and reads the next word. Stores it and returns true when it is a number
+    /// of the value's type; otherwise the word is used up and the result is false.
     /// </summary>
-    public static bool TryRead(ref int value, string prompt)
+    public static bool TryRead<T>(ref T value, string prompt) where T : IParsable<T>
     {
         Write(prompt);
-        bool ok = int.TryParse(ReadWord(), NumberStyles.Integer, CultureInfo.InvariantCulture, out int read);
-        if (ok)
-        {
-            value = read;
-        }
-        return ok;
-    }
-
-    public static bool TryRead(ref byte value, string prompt)
-    {
-        Write(prompt);
-        bool ok = byte.TryParse(ReadWord(), NumberStyles.Integer, CultureInfo.InvariantCulture, out byte read);
+        bool ok = T.TryParse(ReadWord(), CultureInfo.InvariantCulture, out T read);
         if (ok)
         {
             value = read;
@@ -79,16 +68,12 @@ public static class PABCSystem
     }
 
     /// <summary>
-    /// Reads the next word as an int. A word that is no number throws FormatException.
+    /// Reads the next word as a number of the value's type. A word that is no number throws
+    /// FormatException.
     /// </summary>
-    public static void Read(ref int value)
+    public static void Read<T>(ref T value) where T : IParsable<T>
     {
-        value = int.Parse(ReadWord(), CultureInfo.InvariantCulture);
-    }
-
-    public static void Read(ref byte value)
-    {
-        value = byte.Parse(ReadWord(), CultureInfo.InvariantCulture);
+        value = T.Parse(ReadWord(), CultureInfo.InvariantCulture);
     }
 
     /// <summary>
