@@ -1485,12 +1485,17 @@ public class Soliter
                     case 0:
                         break;
                     case 1:
-                        writeln("Введите желаемый размер");
-                        Read(ref xF);
-                        Read(ref yF);
-                        // The entered size counts only playable cells. One is added to each so the
-                        // border ring fits.
-                        xF = xF + 1; yF = yF + 1;
+                        // The size is asked again while the current mine count does not fit in it,
+                        // since IniMines would never finish.
+                        do
+                        {
+                            writeln("Введите желаемый размер");
+                            Read(ref xF);
+                            Read(ref yF);
+                            // The entered size counts only playable cells. One is added to each so the
+                            // border ring fits.
+                            xF = xF + 1; yF = yF + 1;
+                        } while (mines > (xF - 1) * (yF - 1));
                         Field = BuildTiles(xF, yF);
                         // Clears state because the previous round may have left x set. The new
                         // tiles already hold no mines.

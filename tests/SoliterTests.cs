@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 // The game keeps its state in static fields and talks through the global Console.
@@ -76,10 +77,14 @@ public class SoliterTests
     public void MenuSetsSizeAndMineCountAndReasksOnBadInput()
     {
         Lay(4, 3, 3, 1, 1, 3, 3);
-        string output = Play("q 7 1 5 6 2 x 0 100 3 0 0 0", Soliter.Game);
+        // A 1x1 field cannot hold the 2 mines, so the size is asked again instead of hanging.
+        string output = null;
+        Assert.True(Task.Run(() => output = Play("q 7 1 1 1 5 6 2 x 0 100 3 0 0 0", Soliter.Game))
+            .Wait(TimeSpan.FromSeconds(30)));
 
         Assert.Contains("Пожалуйста введите нормальное число", output);
         Assert.Contains("Дурак!", output);
+        Assert.Equal(2, Occurrences(output, "Введите желаемый размер"));
         Assert.Equal(6, Soliter.xF);
         Assert.Equal(7, Soliter.yF);
         Assert.Contains("Число, пажожда", output);
