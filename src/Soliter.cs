@@ -171,9 +171,9 @@ public class Soliter
     public static int LookAround4(int ix, int iy)
     {
         int n=0;
-        for (int j1 = ix - 1, stop35 = ix + 1; j1 <= stop35; j1++)
+        for (int j1 = ix - 1; j1 <= ix + 1; j1++)
         {
-            for (int j2 = iy - 1, stop36 = iy + 1; j2 <= stop36; j2++)
+            for (int j2 = iy - 1; j2 <= iy + 1; j2++)
             {
                 if (Field[j1, j2].mine)
                 {
@@ -199,9 +199,9 @@ public class Soliter
     public static int LookAround6(int ix, int iy)
     {
         int n=0;
-        for (int j1 = ix - 1, stop37 = ix + 1; j1 <= stop37; j1++)
+        for (int j1 = ix - 1; j1 <= ix + 1; j1++)
         {
-            for (int j2 = iy - 1, stop38 = iy + 1; j2 <= stop38; j2++)
+            for (int j2 = iy - 1; j2 <= iy + 1; j2++)
             {
                 if (ix - j1 != iy - j2)
                 {
@@ -255,7 +255,7 @@ public class Soliter
          int j;
         int t;
         Write(" __// ");
-        for (int stop39 = yF - 1, j2 = 1; j2 <= stop39; j2++)
+        for (int j2 = 1; j2 <= yF - 1; j2++)
         {
             Write(FormatValue(j2, 3));
             Write('|');
@@ -265,7 +265,7 @@ public class Soliter
         Write("   |> ");
         // Round(yF/2)-1 pairs of separators cover yF-1 columns. For example, yF = 11 gives 5 pairs
         // for 10 triangles.
-        for (int stop40 = Round(yF / 2d) - 2, j3 = 0; j3 <= stop40; j3++)
+        for (int j3 = 0; j3 <= Round(yF / 2d) - 2; j3++)
         {
             Write(">><<", "----");
         }
@@ -273,10 +273,10 @@ public class Soliter
         writeln();
         j = 1;
         t = 0;
-        for (int stop41 = xF - 1, j4 = 1; j4 <= stop41; j4++)
+        for (int j4 = 1; j4 <= xF - 1; j4++)
         {
             Write(FormatValue(j4, 3), "<< ");
-            for (int stop42 = yF - 1, j5 = 1; j5 <= stop42; j5++)
+            for (int j5 = 1; j5 <= yF - 1; j5++)
             {
                 if ((j4 + j5) % 2 == 1)
                 {
@@ -322,14 +322,14 @@ public class Soliter
             // orientation.
             if (j4 % 2 == 0)
             {
-                for (int stop43 = Round(yF / 2d) - 2, j6 = 0; j6 <= stop43; j6++)
+                for (int j6 = 0; j6 <= Round(yF / 2d) - 2; j6++)
                 {
                     Write(">><<", "----");
                 }
             }
             else
             {
-                for (int stop44 = Round(yF / 2d) - 2, j6 = 0; j6 <= stop44; j6++)
+                for (int j6 = 0; j6 <= Round(yF / 2d) - 2; j6++)
                 {
                     Write("----", ">><<");
                 }
@@ -370,18 +370,18 @@ public class Soliter
         int j;
         j= 1;
         Write(" __//");
-        for (int stop45 = yF - 1, j1 = 1; j1 <= stop45; j1++)
+        for (int j1 = 1; j1 <= yF - 1; j1++)
         {
             Write(FormatValue(j1, 3));
             Write('|');
         }
 
         writeln();
-        for (int stop46 = xF - 1, i1 = 1; i1 <= stop46; i1++)
+        for (int i1 = 1; i1 <= xF - 1; i1++)
         {
             Write(FormatValue(j, 3));
             Write("||");
-            for (int stop47 = yF - 1, j2 = 1; j2 <= stop47; j2++)
+            for (int j2 = 1; j2 <= yF - 1; j2++)
             {
                 if (Field[i1, j2].flag)
                 {
@@ -404,7 +404,7 @@ public class Soliter
 
             writeln();
             Write("   |");
-            for (int stop48 = yF - 1, j3 = 1; j3 <= stop48; j3++)
+            for (int j3 = 1; j3 <= yF - 1; j3++)
             {
                 Write("+---");
             }
@@ -425,33 +425,33 @@ public class Soliter
         int t;
         t = 0;
         Write("   \\");
-        for (int stop49 = yF - 1, j1 = 1; j1 <= stop49; j1++)
+        for (int j1 = 1; j1 <= yF - 1; j1++)
         {
             Write(FormatValue(j1, 3));
             Write('\\');
         }
 
         writeln();
-        for (int stop50 = t + 3, j = 0; j <= stop50; j++)
+        for (int j = 0; j <= t + 3; j++)
         {
             Write(' ');
         }
 
-        for (int stop51 = yF - 1, j = 0; j <= stop51; j++)
+        for (int j = 0; j <= yF - 1; j++)
         {
             Write("\\_/ ");
         }
 
         writeln();
-        for (int stop52 = xF - 1, i1 = 1; i1 <= stop52; i1++)
+        for (int i1 = 1; i1 <= xF - 1; i1++)
         {
-            for (int stop53 = t, j = 0; j <= stop53; j++)
+            for (int j = 0; j <= t; j++)
             {
                 Write(' ');
             }
 
             Write(FormatValue(i1, 3), ' ');
-            for (int stop54 = yF - 1, j1 = 1; j1 <= stop54; j1++)
+            for (int j1 = 1; j1 <= yF - 1; j1++)
             {
                 Write('|');
                 if (Field[i1, j1].mine)
@@ -476,12 +476,12 @@ public class Soliter
             }
 
             writeln('|');
-            for (int stop55 = t + 4, j = 0; j <= stop55; j++)
+            for (int j = 0; j <= t + 4; j++)
             {
                 Write(' ');
             }
 
-            for (int stop56 = yF - 1, j = 0; j <= stop56; j++)
+            for (int j = 0; j <= yF - 1; j++)
             {
                 Write(" \\_/");
             }
@@ -525,7 +525,7 @@ public class Soliter
         int j;
         Write(" X\\\\Y/");
         int j1;
-        for (int stop57 = yF - 1, j2 = 1; j2 <= stop57; j2++)
+        for (int j2 = 1; j2 <= yF - 1; j2++)
         {
             Write(FormatValue(j2, 3));
             Write('|');
@@ -533,7 +533,7 @@ public class Soliter
 
         writeln();
         Write("   |> ");
-        for (int stop58 = Round(yF / 2d) - 2, j3 = 0; j3 <= stop58; j3++)
+        for (int j3 = 0; j3 <= Round(yF / 2d) - 2; j3++)
         {
             Write(">><<", "----");
         }
@@ -541,11 +541,11 @@ public class Soliter
         writeln();
         j = 1;
         j1 = 0;
-        for (int stop59 = xF - 1, i1 = 1; i1 <= stop59; i1++)
+        for (int i1 = 1; i1 <= xF - 1; i1++)
         {
             Write(FormatValue(j, 3));
             Write("<< ");
-            for (int stop60 = yF - 1, j2 = 1; j2 <= stop60; j2++)
+            for (int j2 = 1; j2 <= yF - 1; j2++)
             {
                 if (Field[i1, j2].flag)
                 {
@@ -667,14 +667,14 @@ public class Soliter
             Write("   |> ");
             if (i1 % 2 == 0)
             {
-                for (int stop61 = Round(yF / 2d) - 2, j3 = 0; j3 <= stop61; j3++)
+                for (int j3 = 0; j3 <= Round(yF / 2d) - 2; j3++)
                 {
                     Write(">><<", "----");
                 }
             }
             else
             {
-                for (int stop62 = Round(yF / 2d) - 2, j3 = 0; j3 <= stop62; j3++)
+                for (int j3 = 0; j3 <= Round(yF / 2d) - 2; j3++)
                 {
                     Write("----", ">><<");
                 }
@@ -715,7 +715,7 @@ public class Soliter
         j = 1;
         Write(" X\\Y/");
         int j1;
-        for (int stop63 = yF - 1, j2 = 1; j2 <= stop63; j2++)
+        for (int j2 = 1; j2 <= yF - 1; j2++)
         {
             Write(FormatValue(j2, 3));
             Write('|');
@@ -723,18 +723,18 @@ public class Soliter
 
         writeln();
         Write("   |");
-        for (int stop64 = yF - 1, j3 = 1; j3 <= stop64; j3++)
+        for (int j3 = 1; j3 <= yF - 1; j3++)
         {
             Write("+---");
         }
 
         writeln('+');
         j1 = 0;
-        for (int stop65 = xF - 1, i1 = 1; i1 <= stop65; i1++)
+        for (int i1 = 1; i1 <= xF - 1; i1++)
         {
             Write(FormatValue(j, 3));
             Write("||");
-            for (int stop66 = yF - 1, j2 = 1; j2 <= stop66; j2++)
+            for (int j2 = 1; j2 <= yF - 1; j2++)
             {
                 if (Field[i1, j2].flag)
                 {
@@ -780,7 +780,7 @@ public class Soliter
 
             writeln();
             Write("   |");
-            for (int stop67 = yF - 1, j3 = 1; j3 <= stop67; j3++)
+            for (int j3 = 1; j3 <= yF - 1; j3++)
             {
                 Write("+---");
             }
@@ -821,34 +821,34 @@ public class Soliter
         t = 0;
         Write("   \\");
         int j1;
-        for (int stop68 = yF - 1, j2 = 1; j2 <= stop68; j2++)
+        for (int j2 = 1; j2 <= yF - 1; j2++)
         {
             Write(FormatValue(j2, 3));
             Write('\\');
         }
 
         writeln();
-        for (int stop69 = t + 3, j3 = 0; j3 <= stop69; j3++)
+        for (int j3 = 0; j3 <= t + 3; j3++)
         {
             Write(' ');
         }
 
-        for (int stop70 = yF - 1, j3 = 0; j3 <= stop70; j3++)
+        for (int j3 = 0; j3 <= yF - 1; j3++)
         {
             Write("\\_/ ");
         }
 
         writeln();
         j1 = 0;
-        for (int stop71 = xF - 1, i1 = 1; i1 <= stop71; i1++)
+        for (int i1 = 1; i1 <= xF - 1; i1++)
         {
-            for (int stop72 = t, j = 0; j <= stop72; j++)
+            for (int j = 0; j <= t; j++)
             {
                 Write(' ');
             }
 
             Write(FormatValue(i1, 3), ' ');
-            for (int stop73 = yF - 1, j2 = 1; j2 <= stop73; j2++)
+            for (int j2 = 1; j2 <= yF - 1; j2++)
             {
                 Write('|');
                 if (Field[i1, j2].chek)
@@ -890,12 +890,12 @@ public class Soliter
             }
 
             writeln('|');
-            for (int stop74 = t + 4, j4 = 0; j4 <= stop74; j4++)
+            for (int j4 = 0; j4 <= t + 4; j4++)
             {
                 Write(' ');
             }
 
-            for (int stop75 = yF - 1, j5 = 0; j5 <= stop75; j5++)
+            for (int j5 = 0; j5 <= yF - 1; j5++)
             {
                 Write(" \\_/");
             }
@@ -1002,9 +1002,9 @@ public class Soliter
                 }
                 else
                 {
-                    for (int x1 = ix - 1, stop76 = ix + 1; x1 <= stop76; x1++)
+                    for (int x1 = ix - 1; x1 <= ix + 1; x1++)
                     {
-                        for (int y1 = iy - 1, stop77 = iy + 1; y1 <= stop77; y1++)
+                        for (int y1 = iy - 1; y1 <= iy + 1; y1++)
                         {
                             if (Field[ix, iy].show == '.')
                             {
@@ -1034,9 +1034,9 @@ public class Soliter
                 }
                 else
                 {
-                    for (int x1 = ix - 1, stop78 = ix + 1; x1 <= stop78; x1++)
+                    for (int x1 = ix - 1; x1 <= ix + 1; x1++)
                     {
-                        for (int y1 = iy - 1, stop79 = iy + 1; y1 <= stop79; y1++)
+                        for (int y1 = iy - 1; y1 <= iy + 1; y1++)
                         {
                             if (Field[ix, iy].show == '.')
                             {
@@ -1227,17 +1227,17 @@ public class Soliter
     {
         box[,] MTtiles;
         MTtiles = new box[ix + 1, iy + 1];
-        for (int i = 0, stop79 = ix; i <= stop79; i++)
+        for (int i = 0; i <= ix; i++)
         {
-            for (int j = 0, stop80 = iy; j <= stop80; j++)
+            for (int j = 0; j <= iy; j++)
             {
                 // Runs ar on each cell before the cells are overwritten in the next loop.
                 MTtiles[i,j].ar();
             }
         }
-        for (int i = 0, stop81 = ix; i <= stop81; i++)
+        for (int i = 0; i <= ix; i++)
         {
-            for (int j = 0, stop82 = iy; j <= stop82; j++)
+            for (int j = 0; j <= iy; j++)
             {
                 MTtiles[i, j] = new box(false, false, ' ');
                 if (((i == 0) | (i == ix) | (j == 0) | (j == iy)))
@@ -1445,9 +1445,9 @@ public class Soliter
     /// </summary>
     public static void ResetCheck(box[,] a)
     {
-        for (int x1 = 1, stop186 = xF - 1; x1 <= stop186; x1++)
+        for (int x1 = 1; x1 <= xF - 1; x1++)
         {
-            for (int y1 = 1, stop187 = yF - 1; y1 <= stop187; y1++)
+            for (int y1 = 1; y1 <= yF - 1; y1++)
             {
                 a[x1, y1].chek = false;
                 a[x1, y1].flag = false;
@@ -1556,9 +1556,9 @@ public class Soliter
                 // no automatic click happens.
                 if (x == 0)
                 {
-                    for (int y6 = 1, stop190 = xF - 1; y6 <= stop190; y6++)
+                    for (int y6 = 1; y6 <= xF - 1; y6++)
                     {
-                        for (int x6 = 1, stop191 = yF - 1; x6 <= stop191; x6++)
+                        for (int x6 = 1; x6 <= yF - 1; x6++)
                         {
                             if (LookAround(y6, x6) == 0 && !Field[y6, x6].mine)
                             {
