@@ -252,7 +252,6 @@ public class Soliter
     /// </summary>
     public static void DrawLose3(box[,] a)
     {
-         int j;
         int t;
         Write(" __// ");
         for (int j2 = 1; j2 <= yF - 1; j2++)
@@ -271,7 +270,6 @@ public class Soliter
         }
 
         writeln();
-        j = 1;
         t = 0;
         for (int j4 = 1; j4 <= xF - 1; j4++)
         {
@@ -336,7 +334,6 @@ public class Soliter
             }
 
             writeln();
-            j++;
         }
 
         Write(" Cчётчик мин = ", mines - t);
@@ -954,7 +951,6 @@ public class Soliter
     /// </summary>
     public static void Click3(int ix, int iy)
     {
-        bool i = true;
         if (((0 < ix & ix < xF) | (0 < iy & iy < yF)))
         {
             if (!Field[ix, iy].chek)
@@ -962,7 +958,7 @@ public class Soliter
                 // Check must run before the show test, because it fills in show and sets chek.
                 // Setting chek first is what stops recursion into cells already visited.
                 Check(ix, iy);
-                if (Field[ix, iy].mine == i)
+                if (Field[ix, iy].mine)
                 {
                     EndGame = 2;
                 }
@@ -990,13 +986,12 @@ public class Soliter
     /// </summary>
     public static void Click4(int ix, int iy)
     {
-        bool p = true;
         if (((0 < ix & ix < xF) | (0 < iy & iy < yF)))
         {
             if (!Field[ix, iy].chek)
             {
                 Check(ix, iy);
-                if (Field[ix, iy].mine == p)
+                if (Field[ix, iy].mine)
                 {
                     EndGame = 2;
                 }
@@ -1022,13 +1017,12 @@ public class Soliter
     /// </summary>
     public static void Click6(int ix, int iy)
     {
-        bool p = true;
         if (((0 < ix & ix < xF) | (0 < iy & iy < yF)))
         {
             if (!Field[ix, iy].chek)
             {
                 Check(ix, iy);
-                if (Field[ix, iy].mine == p)
+                if (Field[ix, iy].mine)
                 {
                     EndGame = 2;
                 }
@@ -1352,8 +1346,7 @@ public class Soliter
     /// </summary>
     public static void Ask()
     {
-        bool i, h;
-        h = false;
+        bool i;
         i = false;
         do
         {
@@ -1408,7 +1401,7 @@ public class Soliter
             }
 
             // Flagged cells are checked too, so the flag term is what allows a flag to be removed.
-            if ((0 < x && x < xF) && (0 < y && y < yF) && (!Field[x, y].chek | h | Field[x, y].flag))
+            if ((0 < x && x < xF) && (0 < y && y < yF) && (!Field[x, y].chek | Field[x, y].flag))
                 i = true;
             else
             {
@@ -1464,7 +1457,6 @@ public class Soliter
     /// </summary>
     public static void Game()
     {
-        bool flag=true;
         byte q; int x1, y1, turns;
         q = 5;
         writeln("Смотрите, настройки:");
@@ -1591,7 +1583,7 @@ public class Soliter
                     {
                         for (y1 = 1; y1 <= yF - 1; y1++)
                         {
-                            if ((Field[x1, y1].mine & flag & Field[x1, y1].flag))
+                            if ((Field[x1, y1].mine & Field[x1, y1].flag))
                                 TrueFlag++;
                         }
                     }
