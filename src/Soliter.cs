@@ -513,7 +513,7 @@ public class Soliter
     }
     
     /// <summary>
-    /// Board for triangles during play. It counts flags into j1 so it can show remaining mines as
+    /// Board for triangles during play. It counts the flags so it can show remaining mines as
     /// mines minus flags. Checked cells without a flag show the adjusted neighbour count, with '.'
     /// standing for zero.
     /// </summary>
@@ -521,7 +521,7 @@ public class Soliter
     {
         int j;
         Write(" X\\\\Y/");
-        int j1;
+        int flags;
         for (int j2 = 1; j2 <= yF - 1; j2++)
         {
             Write(FormatValue(j2, 3));
@@ -537,7 +537,7 @@ public class Soliter
 
         writeln();
         j = 1;
-        j1 = 0;
+        flags = 0;
         for (int i1 = 1; i1 <= xF - 1; i1++)
         {
             Write(FormatValue(j, 3));
@@ -546,7 +546,7 @@ public class Soliter
             {
                 if (Field[i1, j2].flag)
                 {
-                    j1++;
+                    flags++;
                 }
 
                 if ((Field[i1, j2].chek & !Field[i1, j2].flag))
@@ -681,8 +681,8 @@ public class Soliter
             j++;
         }
 
-        Write(" Cчётчик мин = ", mines - j1);
-        if (mines - j1 < 0)
+        Write(" Cчётчик мин = ", mines - flags);
+        if (mines - flags < 0)
         {
             Write(" где-то флаг неверно стоит");
         }
@@ -711,7 +711,7 @@ public class Soliter
          int j;
         j = 1;
         Write(" X\\Y/");
-        int j1;
+        int flags;
         for (int j2 = 1; j2 <= yF - 1; j2++)
         {
             Write(FormatValue(j2, 3));
@@ -726,7 +726,7 @@ public class Soliter
         }
 
         writeln('+');
-        j1 = 0;
+        flags = 0;
         for (int i1 = 1; i1 <= xF - 1; i1++)
         {
             Write(FormatValue(j, 3));
@@ -735,7 +735,7 @@ public class Soliter
             {
                 if (Field[i1, j2].flag)
                 {
-                    j1++;
+                    flags++;
                 }
 
                 if ((Field[i1, j2].chek & !Field[i1, j2].flag))
@@ -787,8 +787,8 @@ public class Soliter
             j++;
         }
 
-        Write(" Cчётчик мин = ", mines - j1);
-        if (mines - j1 < 0)
+        Write(" Cчётчик мин = ", mines - flags);
+        if (mines - flags < 0)
         {
             Write(" где-то флаг неверно стоит");
         }
@@ -817,7 +817,7 @@ public class Soliter
         int t;
         t = 0;
         Write("   \\");
-        int j1;
+        int flags;
         for (int j2 = 1; j2 <= yF - 1; j2++)
         {
             Write(FormatValue(j2, 3));
@@ -836,7 +836,7 @@ public class Soliter
         }
 
         writeln();
-        j1 = 0;
+        flags = 0;
         for (int i1 = 1; i1 <= xF - 1; i1++)
         {
             for (int j = 0; j <= t; j++)
@@ -855,7 +855,7 @@ public class Soliter
                         if (Field[i1, j2].flag)
                         {
                             Write("X^\\");
-                            j1++;
+                            flags++;
                         }
                         else
                         {
@@ -865,7 +865,7 @@ public class Soliter
                     else if (Field[i1, j2].flag)
                     {
                         Write(" ^\\");
-                        j1++;
+                        flags++;
                     }
                     else
                     {
@@ -901,8 +901,8 @@ public class Soliter
             t = t + 2;
         }
 
-        Write(" Cчётчик мин = ", mines - j1);
-        if (mines - j1 < 0)
+        Write(" Cчётчик мин = ", mines - flags);
+        if (mines - flags < 0)
         {
             Write(" где-то флаг неверно стоит ");
         }
@@ -1548,15 +1548,15 @@ public class Soliter
                 // no automatic click happens.
                 if (x == 0)
                 {
-                    for (int y6 = 1; y6 <= xF - 1; y6++)
+                    for (int x6 = 1; x6 <= xF - 1; x6++)
                     {
-                        for (int x6 = 1; x6 <= yF - 1; x6++)
+                        for (int y6 = 1; y6 <= yF - 1; y6++)
                         {
-                            if (LookAround(y6, x6) == 0 && !Field[y6, x6].mine)
+                            if (LookAround(x6, y6) == 0 && !Field[x6, y6].mine)
                             {
                                 // The break leaves only the inner loop. The x != 0 test below ends
                                 // the outer loop.
-                                x = y6; y = x6; break;
+                                x = x6; y = y6; break;
                             }
                         }
                         if (x != 0) 
